@@ -224,6 +224,7 @@ namespace Fendavex.SilencedWeapons
                         if (firingPlayer.Equals(__instance.Owner.GlobalID))
                         {
                             firingPlayer.Firing = true;
+                            firingPlayers[i] = firingPlayer;
                             return;
                         }
                     }
