@@ -229,13 +229,13 @@ namespace Lockout
 				// references needed to stop them.
 				if (newState.second_status == eWardenObjectiveStatus.ReactorShutdown_StartupError && GameInfo.CurrentLevel == LockoutLevel.D1)
 				{
-					for (int i = 0; i < waves.Count; i++)
+					for (int i = waves.Count - 1; i >= 0; i--)
 					{
 						EnemyWave wave = waves[i];
 						if (wave.IsError)
 						{
 							// EndWave calls StopEvent, which also fires the stop hook; that hook
-							// only reads the list.
+							// removes this entry, so the list is walked from its end.
 							wave.EndWave();
 						}
 					}
