@@ -13,12 +13,15 @@ namespace Tests
     [Collection("Host")]
     public class SilencedWeaponsTests
     {
-        const uint Listed = 7, Unlisted = 8;
+        const uint Listed = 7, Unlisted = 8, OtherListed = 9;
 
         public SilencedWeaponsTests()
         {
             new GS_AfterLevel().Enter();
-            EnterOffline("""{"persistentID":7,"HasCustomDetection":true,"DetectionRange":{"x":5,"y":20}}""");
+            EnterOffline("""
+                {"persistentID":7,"HasCustomDetection":true,"DetectionRange":{"x":5,"y":20}},
+                {"persistentID":9,"HasCustomDetection":true,"DetectionRange":{"x":1,"y":2}}
+                """);
         }
 
         static void EnterOffline(string blocks)
@@ -67,7 +70,9 @@ namespace Tests
         [Fact]
         public void ListedShotRetagsItsPlayersNoise()
         {
-            Assert.Equal(10, (byte)Shoot(new PlayerAgent { GlobalID = 1 }, Listed).Noise);
+            var player = Shoot(new PlayerAgent { GlobalID = 1 }, Listed);
+            Assert.Equal(10, (byte)player.Noise);
+            Assert.Equal(Agent.NoiseType.Weapon, Shoot(player, Unlisted).Noise);
             Assert.Equal(10, (byte)Shoot(new PlayerAgent { GlobalID = 2 }, Listed, new Shotgun()).Noise);
             Assert.Equal(Agent.NoiseType.Weapon, Shoot(new PlayerAgent { GlobalID = 3 }, Unlisted).Noise);
         }
@@ -88,6 +93,10 @@ namespace Tests
             window.m_position = Vector3.zero;
             Assert.Equal(1000, Hear(window, 1.5f));
             Assert.Equal(0.38f, Hear(new AgentTarget { m_agent = player, m_distance = 20 }), 0.0001f);
+
+            Shoot(player, OtherListed);
+            Clock.Time = 102;
+            Assert.Equal(0.38f, Hear(new AgentTarget { m_agent = player, m_distance = 4.9f }), 0.0001f);
 
             var unlisted = Shoot(new PlayerAgent { GlobalID = 2 }, Unlisted);
             Assert.Equal(0.4f, Hear(new AgentTarget { m_agent = unlisted, m_distance = 1 }));

@@ -37,6 +37,7 @@ namespace Fendavex.SilencedWeapons
 
 
             public float FireTimestamp { get => fireTimestamp; }
+            public uint WeaponID { set => weaponID = value; }
 
 
             bool firing;
@@ -99,6 +100,7 @@ namespace Fendavex.SilencedWeapons
                                 else
                                 {
                                     firingPlayer.Firing = false;
+                                    firingPlayers[i] = firingPlayer;
                                 }
                                 break;
                             }
@@ -215,22 +217,23 @@ namespace Fendavex.SilencedWeapons
         {
             public static void Prefix(BulletWeapon __instance)
             {
-                // Only weapons loaded by RefreshList are tracked.
-                if (SilencedArchtypeExt.HasSilencedWeapon(__instance.ArchetypeData.persistentID))
+                // Only weapons loaded by RefreshList start tracking a player; a tracked player's
+                // later shots, of any weapon, set the weapon that SetNoiseHook then looks up.
+                if (SilencedArchtypeExt.HasSilencedWeapon(__instance.ArchetypeData.persistentID) || firingPlayers.Exists(p => p.Equals(__instance.Owner.GlobalID)))
                 {
                     for (int i = 0; i < firingPlayers.Count; i++)
                     {
                         FiringPlayer firingPlayer = firingPlayers[i];
                         if (firingPlayer.Equals(__instance.Owner.GlobalID))
                         {
+                            firingPlayer.WeaponID = __instance.ArchetypeData.persistentID;
                             firingPlayer.Firing = true;
                             firingPlayers[i] = firingPlayer;
                             return;
                         }
                     }
 
-                    // A player's first shot creates their entry with the fired weapon's ID. The
-                    // entry's weapon ID is never changed after that.
+                    // A player's first shot of a listed weapon creates their entry with its ID.
                     firingPlayers.Add(new FiringPlayer(__instance.Owner.GlobalID, __instance.ArchetypeData.persistentID));
                 }
             }
