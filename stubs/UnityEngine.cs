@@ -103,21 +103,4 @@ namespace UnityEngine
         public float z;
         public float w;
     }
-
-    /// <summary>
-    /// Named by a plugin's using alias; none of its members is called.
-    /// </summary>
-    public static class Random
-    {
-    }
-}
-
-namespace UnityEngine.PlayerLoop
-{
-    /// <summary>
-    /// The plugins import this namespace and use none of its types.
-    /// </summary>
-    public struct Update
-    {
-    }
 }

@@ -1,13 +1,6 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using HarmonyLib;
-using UnityEngine;
-using UnityEngine.PlayerLoop;
-using Vector3 = UnityEngine.Vector3;
-using Random = UnityEngine.Random;
 using ChainedPuzzles;
-using System.Runtime.CompilerServices;
 
 namespace Lockout
 {

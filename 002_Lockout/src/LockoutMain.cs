@@ -3,7 +3,6 @@ using BepInEx.IL2CPP;
 using BepInEx.Logging;
 using HarmonyLib;
 using UnhollowerRuntimeLib;
-using UnityEngine.PlayerLoop;
 
 namespace Lockout
 {
