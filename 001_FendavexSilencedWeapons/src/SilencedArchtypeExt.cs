@@ -78,10 +78,10 @@ namespace Fendavex.SilencedWeapons
 
             for (int i = 0; i < dataBlockData.Blocks.Count; i++)
             {
-                SilencedArchtypeExt silencedNoise = dataBlockData.Blocks[i];
-                if (silencedNoise.HasCustomDetection)
+                SilencedArchtypeExt weapon = dataBlockData.Blocks[i];
+                if (weapon.HasCustomDetection)
                 {
-                    silencedWeapons.Add(silencedNoise);
+                    silencedWeapons.Add(weapon);
                 }
             }
         }
