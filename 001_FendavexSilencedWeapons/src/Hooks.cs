@@ -216,23 +216,24 @@ namespace Fendavex.SilencedWeapons
         {
             public static void Prefix(BulletWeapon __instance)
             {
-                // Only weapons loaded by RefreshList start tracking a player; a tracked player's
-                // later shots, of any weapon, set the weapon that SetNoiseHook then looks up.
-                if (SilencedArchtypeExt.HasSilencedWeapon(__instance.ArchetypeData.persistentID) || firingPlayers.Exists(p => p.Equals(__instance.Owner.GlobalID)))
+                // A tracked player's shots, of any weapon, set the weapon that SetNoiseHook then
+                // looks up.
+                for (int i = 0; i < firingPlayers.Count; i++)
                 {
-                    for (int i = 0; i < firingPlayers.Count; i++)
+                    FiringPlayer firingPlayer = firingPlayers[i];
+                    if (firingPlayer.Equals(__instance.Owner.GlobalID))
                     {
-                        FiringPlayer firingPlayer = firingPlayers[i];
-                        if (firingPlayer.Equals(__instance.Owner.GlobalID))
-                        {
-                            firingPlayer.WeaponID = __instance.ArchetypeData.persistentID;
-                            firingPlayer.Firing = true;
-                            firingPlayers[i] = firingPlayer;
-                            return;
-                        }
+                        firingPlayer.WeaponID = __instance.ArchetypeData.persistentID;
+                        firingPlayer.Firing = true;
+                        firingPlayers[i] = firingPlayer;
+                        return;
                     }
+                }
 
-                    // A player's first shot of a listed weapon creates their entry with its ID.
+                // Only weapons loaded by RefreshList start tracking a player: a first shot of a
+                // listed weapon creates the player's entry with its ID.
+                if (SilencedArchtypeExt.HasSilencedWeapon(__instance.ArchetypeData.persistentID))
+                {
                     firingPlayers.Add(new FiringPlayer(__instance.Owner.GlobalID, __instance.ArchetypeData.persistentID));
                 }
             }
